@@ -187,8 +187,8 @@ public static class Scenes
 
 		return () =>
 		{
-			var sounding = notes.transform.GetComponentsInChildren<NoteIndicator>().Where(n => n.GetComponent<AudioSource>().isPlaying)
-				.Select(n => $"{n.noteNumber} {(n.keyPressSR.enabled ? "lit" : "fading")} {n.GetComponent<AudioSource>().clip.name} {n.GetComponent<AudioSource>().volume:0.00}");
+			var sounding = notes.transform.GetComponentsInChildren<NoteIndicator>().Select(n => (n, sound: n.GetComponent<AudioSource>())).Where(k => k.sound.isPlaying)
+				.Select(k => $"{k.n.noteNumber} {(k.n.keyPressSR.enabled ? "lit" : "fading")} {k.sound.clip.name} {k.sound.volume:0.00}");
 			var bars = GameObject.FindGameObjectsWithTag("Knob").Select(k => $"{k.GetComponent<KnobIndicator>().knobNumber} {k.transform.localScale.y:0.00}");
 			return $"notes: {string.Join(", ", sounding)} | knobs: {string.Join(", ", bars)} | keynote {(source.isPlaying ? "playing" : "stopped")}";
 		};
