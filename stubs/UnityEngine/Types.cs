@@ -48,13 +48,13 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion();
 	}
 
+	// Only Debug.DrawRay takes a colour, and it draws nothing.
 	public struct Color
 	{
-		public float r, g, b, a;
-		public static Color red => new Color { r = 1, a = 1 };
+		public static Color red => new Color();
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1 }
+	public enum HideFlags { HideInHierarchy = 1 }
 	public enum KeyCode { LeftBracket = 91, RightBracket = 93 }
 
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
