@@ -196,14 +196,17 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Raises both indices and saves them. Past the last point the lookups throw, though the values
-	/// are already saved.
+	/// Raises both indices and saves them. At the last point an index stays where it is.
 	/// </summary>
 	public void LevelComplete(){
-		checkPoint++;
+		if (checkPoint < allSpawnPoints.Count-1) {
+			checkPoint++;
+		}
 		PlayerPrefs.SetInt ("Checkpoint", checkPoint);
 		currentSpawnPoint = allSpawnPoints [checkPoint];
-		objectiveIndex++;
+		if (objectiveIndex < allObjectivePoints.Count-1) {
+			objectiveIndex++;
+		}
 		PlayerPrefs.SetInt ("Objective", objectiveIndex);
 		currentObjectivePoint = allObjectivePoints [objectiveIndex];
 	}
