@@ -144,6 +144,11 @@ public class GameTests : SceneTest
 		Assert.True(Vector2.Distance(cloud.transform.position, gm.allObjectivePoints[1].position) < 0.05f);
 		Assert.True(Vector3.Distance(camera.position, GameObject.Find("CamWaypoint1").transform.position) < 0.05f);
 		Assert.True(Player.onPlatform);
+		// At the last checkpoint the cloud takes the player on without saving indices past the points.
+		Teleport(cloud.transform.position.x, cloud.transform.position.y);
+		Engine.Step(Frame);
+		Assert.True(Player.onCloud);
+		Assert.Equal((1, 1), (PlayerPrefs.GetInt("Checkpoint", 0), PlayerPrefs.GetInt("Objective", 0)));
 	}
 
 	[Fact]
