@@ -171,12 +171,12 @@ public class InteractableObj : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unparents on any exit, including when the cloud has already taken the player.
+	/// Unparents on exit, unless the cloud has already taken the player.
 	/// </summary>
 	private void OnTriggerExit2D(Collider2D col){
 		if (col.tag == "Player") {
 			canActivate = false;
-			if (obstacleIndex == 2) {
+			if (obstacleIndex == 2 && !player.onCloud) {
 				col.transform.SetParent (null);
 				player.onPlatform = false;
 			}

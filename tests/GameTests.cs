@@ -120,6 +120,11 @@ public class GameTests : SceneTest
 		Assert.Equal(0, platform.transform.localPosition.y, 1);
 		Release(64);
 		Assert.Equal(1, platform.nextOBJIndex);
+		// The cloud takes a rider off the platform, and leaving the platform does not drop it.
+		var cloud = Find<CloudControl>("Cloud");
+		cloud.transform.position = Player.transform.position;
+		Run(0.1f);
+		Assert.Same(cloud.transform, Player.transform.parent);
 	}
 
 	[Fact]
