@@ -78,9 +78,8 @@ public class GameManager : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-		// GetKeyDown is true only on the frame a key goes down, so both brackets must go down on
-		// the same frame.
-		if (Input.GetKeyDown (KeyCode.LeftBracket) && Input.GetKeyDown (KeyCode.RightBracket)) {
+		// Holding both brackets resets the saved progress, whichever went down first.
+		if (Input.GetKey (KeyCode.LeftBracket) && Input.GetKey (KeyCode.RightBracket)) {
 			ClearPP ();
 		}
 		// Reuses this countdown to retune the AudioSource pitch at random intervals between

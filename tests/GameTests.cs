@@ -221,13 +221,11 @@ public class GameTests : SceneTest
 		Assert.Same(GameObject.Find("ObjectivePoint1").transform, gm.currentObjectivePoint);
 		Assert.Equal(GameObject.Find("CamWaypoint1").transform.position, Camera.main.transform.position);
 
-		// GetKeyDown holds for one frame, so the brackets must go down together.
-		Engine.keysDown.Add(KeyCode.LeftBracket);
-		Engine.Step(Frame);
-		Engine.keysDown.Add(KeyCode.RightBracket);
+		// One bracket held does nothing; the other going down while it is held resets.
+		Engine.keysHeld.Add(KeyCode.LeftBracket);
 		Engine.Step(Frame);
 		Assert.Equal(1, PlayerPrefs.GetInt("Checkpoint", 0));
-		Engine.keysDown.UnionWith(new[] { KeyCode.LeftBracket, KeyCode.RightBracket });
+		Engine.keysHeld.Add(KeyCode.RightBracket);
 		Engine.Step(Frame);
 		Assert.Equal((0, 0), (PlayerPrefs.GetInt("Checkpoint", 1), PlayerPrefs.GetInt("Objective", 1)));
 		Assert.Equal(1, gm.checkPoint);

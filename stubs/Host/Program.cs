@@ -39,8 +39,9 @@ for (string line; (line = Console.ReadLine()) != null;)
 				MidiDevice.Push(0xB0, Number(words, 1, 0), Number(words, 2, 0));
 				break;
 			case "keys":
+				Engine.keysHeld.Clear();
 				foreach (string key in words.Skip(1))
-					Engine.keysDown.Add(key == "[" ? KeyCode.LeftBracket : key == "]" ? KeyCode.RightBracket : throw new FormatException("no key " + key));
+					Engine.keysHeld.Add(key == "[" ? KeyCode.LeftBracket : key == "]" ? KeyCode.RightBracket : throw new FormatException("no key " + key));
 				break;
 			case "wait":
 				frames = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Frame);

@@ -75,7 +75,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
+		public static bool GetKey(KeyCode key) => Engine.keysHeld.Contains(key);
 	}
 
 	public static class Random
