@@ -245,14 +245,14 @@ public class GameManager : MonoBehaviour
 		player.velocity = vel;
 	}
 	/// <summary>
-	/// Waits one frame, plays the title exit, then waits the state length before hiding the title
-	/// and spawning. The length read here may still belong to the previous state if the transition
-	/// has not begun.
+	/// Waits one frame, plays the title exit, then waits for the animator to take it up and for the
+	/// length of the state it is in before hiding the title and spawning.
 	/// </summary>
 	public IEnumerator TitleDeteriorate(){
 		yield return new WaitForEndOfFrame ();
 		titleImage.GetComponent<Animator> ().SetBool ("titleDeteriorate", true);
 		titleImage.GetComponent<Image> ().enabled = true;
+		yield return new WaitForEndOfFrame ();
 		AnimatorStateInfo currentStateInfo = titleImage.GetComponent<Animator> ().GetCurrentAnimatorStateInfo (0);
 		float currentStateLength = currentStateInfo.length;
 		Debug.Log ("current anim takes " + currentStateLength + " secs");
