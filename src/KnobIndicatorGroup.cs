@@ -21,7 +21,7 @@ public class KnobIndicatorGroup : MonoBehaviour
 		{
 			GameObject instance = Instantiate(prefab);
 			// Bars are placed one unit apart along x in the order they appear.
-			instance.transform.position = Vector3.right * (float)indicators.Count;
+			instance.transform.position = Vector3.right * indicators.Count;
 			KnobIndicator indicator = instance.GetComponent<KnobIndicator>();
 			indicator.knobNumber = knobNumbers[indicators.Count];
 			indicators.Add(indicator);
