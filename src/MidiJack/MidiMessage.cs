@@ -22,7 +22,7 @@ namespace MidiJack
         }
         public override string ToString()
         {
-            return string.Format("s({0:X2}) d({1:X2},{2:X2}) from {3:X8}", new object[]{this.status, this.data1, this.data2, this.source});
+            return string.Format("s({0:X2}) d({1:X2},{2:X2}) from {3:X8}", this.status, this.data1, this.data2, this.source);
         }
     }
 }
