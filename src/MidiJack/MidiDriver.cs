@@ -59,8 +59,8 @@ namespace MidiJack
 
         void Update()
         {
-            Array.Clear(_noteDown, 0, 128);
-            Array.Clear(_noteUp, 0, 128);
+            Array.Clear(_noteDown, 0, _noteDown.Length);
+            Array.Clear(_noteUp, 0, _noteUp.Length);
             for (ulong data = MidiDevice.Dequeue(); data != 0; data = MidiDevice.Dequeue())
             {
                 var message = new MidiMessage(data);
